@@ -30,7 +30,7 @@ namespace WaitForChange
                 FileSystemWatcher watcher = new FileSystemWatcher();
                 watcher.Path = dir;
                 // Only last-write time changes raise Changed; other attribute changes do not.
-                watcher.NotifyFilter = NotifyFilters.LastWrite;
+                watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
                 watcher.Filter = Path.GetFileName(arg);
 
                 // Exit codes are assigned in order: the Nth argument's Changed, Created and

@@ -50,6 +50,14 @@ namespace WaitForChange
         }
 
         [Fact]
+        public void CreatingAndDeletingTheSecondFileExit5And6()
+        {
+            string b = Path.Combine(dir, "b");
+            Assert.Equal(5, Run(p => File.Create(b).Dispose(), "a", b).ExitCode);
+            Assert.Equal(6, Run(p => File.Delete(b), "a", b).ExitCode);
+        }
+
+        [Fact]
         public void ALineOnStandardInputExits0()
         {
             Assert.Equal(0, Run(p => p.StandardInput.WriteLine(), "a").ExitCode);
